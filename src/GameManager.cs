@@ -129,6 +129,7 @@ public class GameManager : MonoBehaviour {
 		
 		} else {
 			GlobalValue.isCanContinue = true;
+			GlobalValue.curContinueCnt = curCatchCnt;
 		}
 		// Best scores are stored by 1-based level number, hence the +1 on the index.
 		int bestScore = GlobalValue.getBestScoreByLvl (GlobalValue.curLevelIndex + 1);

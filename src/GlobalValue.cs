@@ -20,15 +20,14 @@ public class GlobalValue  {
 
 	public static bool isFromBackground=false;
 	/// <summary>
-	/// Reads "isPopAd" with a default of 1, but the setter writes under a different key, so a set
-	/// value is not read back here.
+	/// Stored under "isPopAd", with a default of 1.
 	/// </summary>
 	public static int isPopAd{
 		get{
 			return PlayerPrefs.GetInt ("isPopAd", 1);
 		}
 		set{
-			PlayerPrefs.SetInt ("", value);
+			PlayerPrefs.SetInt ("isPopAd", value);
 		}
 	}
 
@@ -122,6 +121,10 @@ public class GlobalValue  {
 
 	//辅助UI状态，方便编码使用
 	public enum GameUiState{StartMenu, MainMenu, PrepareMenu, GameMenu}
+	//MenuManager.displayUI的界面编号
+	public static class MenuType{
+		public const int PrepareMenu = 4;
+	}
 	public static GameUiState curGameUiState = GameUiState.StartMenu;
 
 }

@@ -61,8 +61,7 @@ public class MenuManager : MonoBehaviour {
 	}
 	public void NextLevel(){
 		SoundManager.PlayEffect (SoundManager.Instance.clickSound);
-		// levelCnt is 1, so with the shown values this condition is never true and no level
-		// advance happens.
+		// levelCnt is the number of levels loaded, so the last level has no next one.
 		if (GlobalValue.curLevelIndex < GlobalValue.levelCnt - 1) {
 			// Moves on only when the next level is open, then reloads the scene into the prepare
 			// screen.

@@ -24,6 +24,11 @@ public class NumberTexture : MonoBehaviour
         int len = numberTexture.width/10;
         int height = numberTexture.height;
 
-        GUI.DrawTexture(new Rect(pos.x,pos.y, len,height), numberTexture);
+        // Each digit is its tenth of the texture, drawn one digit's width after the last.
+        for (int i = 0; i < charArray.Length; i++)
+        {
+            int digit = charArray[i] - '0';
+            GUI.DrawTextureWithTexCoords(new Rect(pos.x + i * len, pos.y, len, height), numberTexture, new Rect(digit / 10.0f, 0, 0.1f, 1));
+        }
     }
 }
