@@ -96,7 +96,8 @@ public class MainMenuGameOver : MonoBehaviour
             addScoreN = 1;
         }
 
-        if (curScore > curBestScore)
+        // GameOver has already saved a new best, so a score equal to it counts up too.
+        if (curScore >= curBestScore)
         {
             if (addBestScoreN < 1)
             {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Moves its object to a point in 40 equal frame steps, then raises actionOverCallEvent once.
+/// Moves its object to a point in 40 equal frame steps, then raises actionOverCallEvent once per move.
 /// </summary>
 public class MoveTo : MonoBehaviour
 {
@@ -31,8 +31,10 @@ public class MoveTo : MonoBehaviour
     public void moveToPos(Vector3 pos)
     {
         isStartMove = true;
-        // The target's z is forced to 0. The arrival check compares whole positions.
-        targetPos = new Vector3(pos.x, pos.y, 0.0f);
+        isFinished = false;
+        // The target keeps the object's z, as only x and y are stepped. The arrival check compares
+        // whole positions.
+        targetPos = new Vector3(pos.x, pos.y, transform.position.z);
         addPosLen = new Vector3(0, 0, 0);
         Vector3 tmp = targetPos - transform.position;
         // For example, a distance of 400 gives a step of 10 per frame.
@@ -43,7 +45,7 @@ public class MoveTo : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (isFinished)
+        if (isFinished || !isStartMove)
         {
             return;
         }

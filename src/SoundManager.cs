@@ -77,12 +77,12 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The time is set before playSound assigns the clip and calls Play, so the music resumes from
+	/// The time is set after playSound assigns the clip and calls Play, so the music resumes from
 	/// that offset.
 	/// </summary>
 	public static void PlayGameBgMusicAtTime(AudioClip clip, float time){
-		Instance.gameBgAudioSource.time = time;
 		Instance.playSound (clip, Instance.gameBgAudioSource);
+		Instance.gameBgAudioSource.time = time;
 	}
 
 	//音乐

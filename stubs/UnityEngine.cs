@@ -417,22 +417,37 @@ namespace UnityEngine
 
     public class AudioSource : Component
     {
-        public AudioClip clip;
         public bool loop;
         public float volume = 1;
+        AudioClip current;
         float at;
         bool startSet;
 
         public bool isPlaying { get; private set; }
 
-        // Set before Play, it is where Play starts.
+        // A new clip starts from its beginning.
+        public AudioClip clip
+        {
+            get => current;
+            set
+            {
+                if (value != current)
+                {
+                    at = 0;
+                    startSet = false;
+                }
+                current = value;
+            }
+        }
+
+        // Set before Play, it is where Play starts; set while playing, it seeks.
         public float time
         {
             get => at;
             set
             {
                 at = value;
-                startSet = true;
+                startSet = !isPlaying;
             }
         }
 

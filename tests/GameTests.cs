@@ -144,7 +144,7 @@ public class GameTests
     {
         string screen = Run("click start", "click play", "call GameManager.AddPoint 6", "call GameManager.addScore 54", "call GameManager.GameOver true");
         Assert.Contains("showDeadAd", screen);
-        Assert.Contains("score \"2\" best \"54\" percent \"1%\"", screen);
+        Assert.Contains("score \"2\" best \"2\" percent \"1%\"", screen);
         Assert.Contains("buttons: next restart select home", screen);
         Assert.Contains("score \"54\" best \"54\" percent \"60%\" keys \"4\"", Run("wait 3"));
         Assert.Equal(2, GlobalValue.getAwardKeysByLvl(1));
@@ -193,6 +193,8 @@ public class GameTests
         Assert.Contains("game: Playing, catches 2 of 10, score 18", screen);
         Assert.Contains("music: music01 at 1.00 s", screen);
         Assert.Equal(1000, GameManager.Instance.Player.currentTickTime);
+        SoundManager.PlayGameBgMusicAtTime(new AudioClip("tone", new float[4000]), 2);
+        Assert.Contains("music: tone at 2.00 s", Program.Screen());
     }
 
     [Fact]
@@ -276,5 +278,10 @@ public class GameTests
         Run("wait 1");
         Vector3 p = move.transform.position;
         Assert.Equal((7f, -3f, 0f, 1), (p.x, p.y, p.z, calls));
+        move.transform.position = new Vector3(7, -3, 5);
+        move.moveToPos(new Vector3(-13, 7, 0));
+        Run("wait 1");
+        p = move.transform.position;
+        Assert.Equal((-13f, 7f, 5f, 2), (p.x, p.y, p.z, calls));
     }
 }
