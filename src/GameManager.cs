@@ -77,7 +77,7 @@ public class GameManager : MonoBehaviour {
 		return result / 1000;
 	}
 	void Start(){
-		// GameMenu starts play at once; PrepareMenu shows screen 4 and waits for the player.
+		// GameMenu starts play at once; PrepareMenu shows the prepare screen and waits for the player.
 		if (GlobalValue.curGameUiState == GlobalValue.GameUiState.GameMenu) {
 			MenuManager.Instance.StartGame ();
 			if (GlobalValue.isCanContinue && GlobalValue.curContinueCnt > 0) {
@@ -86,7 +86,7 @@ public class GameManager : MonoBehaviour {
 				SoundManager.PlayGameBgMusic (SoundManager.Instance.gameBgMusic);
 			}
 		} else if (GlobalValue.curGameUiState == GlobalValue.GameUiState.PrepareMenu) {
-			MenuManager.Instance.displayUI(4);
+			MenuManager.Instance.displayUI(GlobalValue.MenuType.PrepareMenu);
 		}
 
 	}

@@ -94,8 +94,8 @@ public class GlobalValue  {
 	public static int[] lvlStateArray = new int[totalLevelCnt];
 
 	public static void setLevelState(int lvl, int isPassed){
-		// Writes for indices of 5 and above are dropped, but the whole array is still saved.
-		if (lvl  < 5) {
+		// Writes for indices of totalLevelCnt and above are dropped, but the whole array is still saved.
+		if (lvl < totalLevelCnt) {
 			lvlStateArray [lvl] = isPassed;
 		}
 		saveLevelState ();
