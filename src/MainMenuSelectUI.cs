@@ -38,7 +38,7 @@ public class MainMenuSelectUI : MonoBehaviour
         btnClickStateArray = new int[levelCnt];
         buttonArray = new Transform[levelCnt];
         musicVisualArray = new Transform[levelCnt];
-        menuManager = rootMenuObject.GetComponent<MenuManager>() as MenuManager;
+        menuManager = rootMenuObject.GetComponent<MenuManager>();
         subScribeSoundEvent(menuManager);
         // Buttons are found by name, for example level 7 gives "lvlBtn07". The loop stops at the
         // first missing button and leaves later slots null.
@@ -49,7 +49,7 @@ public class MainMenuSelectUI : MonoBehaviour
             if (framObject != null)
             {
                 buttonArray[i - 1] = framObject;
-                Button btn = framObject.GetComponent<Button>() as Button;
+                Button btn = framObject.GetComponent<Button>();
                 // framObject is declared inside the loop, so each listener captures its own
                 // button.
                 btn.onClick.AddListener(() => onSelectLevel(framObject.gameObject));
@@ -182,7 +182,6 @@ public class MainMenuSelectUI : MonoBehaviour
         {
             if (buttonArray[i] != null)
             {
-                Button framObject = buttonArray[i].GetComponent<Button>() as Button;
                 Transform greybg = buttonArray[i].Find("lock");
                 Transform textbg = buttonArray[i].Find("Text");
                 if (GlobalValue.lvlStateArray[i] > 0)

@@ -54,11 +54,10 @@ public class MusicVisual : MonoBehaviour
 
     void Visulization()
     {
-        AudioSource _audioSource = curAudioSource;
         // GetSpectrumData needs a power-of-two length from 64 to 8192.
         float[] spectrum = new float[64]; //为频谱分配64个频带
 
-        _audioSource.GetSpectrumData(spectrum, 0, FFTWindow.Triangle);
+        curAudioSource.GetSpectrumData(spectrum, 0, FFTWindow.Triangle);
         for (int i = 0; i < barCount; i++)
         {
             float size = spectrum[i] * 10;
