@@ -44,11 +44,11 @@ public class MainMenuGameOver : MonoBehaviour
 
         // Number of frames in 1.5 s at the current frame time. For example, deltaTime 0.02 gives
         // 75 frames, so a score of 3000 climbs by 40 per frame.
-        float score_4s_frame = 1.5f / Time.deltaTime;
+        float countUpFrameCnt = 1.5f / Time.deltaTime;
         float curPercent = catchCnt * 1.0f / levelCnt;
-        addScoreN = (int)(curScore / score_4s_frame);
-        addBestScoreN = (int)(curBestScore / score_4s_frame);
-        addPercentN = curPercent / score_4s_frame;
+        addScoreN = (int)(curScore / countUpFrameCnt);
+        addBestScoreN = (int)(curBestScore / countUpFrameCnt);
+        addPercentN = curPercent / countUpFrameCnt;
 
         // Stars need at least 30%, 60% and 100% of the level caught, the same thresholds Update
         // uses to award keys.
@@ -159,13 +159,13 @@ public class MainMenuGameOver : MonoBehaviour
         scoreObject.GetComponent<Text>().text = "" + scoreCount;
         bestScoreObject.GetComponent<Text>().text = "" + bestScoreCount;
         percentNumObject.GetComponent<Text>().text = "" + progressValue + "%";
-        int[] moistArray = { 30, 60, 100 };
+        int[] keyPercentArray = { 30, 60, 100 };
 
         // 计算得到的奖励key数量
         for (int i = 0; i < 3; i++)
         {
             // The tag is set before the key flies, so each key spawns only one flight.
-            if ((progressValue >= moistArray[i]) && (!awardKeyTags[i]))
+            if ((progressValue >= keyPercentArray[i]) && (!awardKeyTags[i]))
             {
                 awardKeyTags[i] = true;
                 keysObjects[i].GetComponent<Image>().sprite = keySelectTexture;
